@@ -28,6 +28,7 @@ public static class Program
 		carObject.transform.position = new Vector3(0f, 0.5f, 0f);
 		for (int i = 0; i < 4; i++)
 			carObject.AddComponent<AudioSource>();
+		carObject.GetComponents<AudioSource>()[2].clipLength = 0.5f; // the brake clip; the others loop
 		carObject.AddComponent<Rigidbody>();
 		car = carObject.AddComponent<TransformCarController>();
 		car.MaxSpeed = 0.1f;

@@ -80,7 +80,7 @@ public class TransformCarController : MonoBehaviour {
 
     public void Start()
     {
-        carPosition = new Vector3();
+        carPosition = transform.position;
 
         StartPosition = transform.position ;
 
@@ -221,7 +221,7 @@ public class TransformCarController : MonoBehaviour {
         /////////////when destroyed the speed slows gradually/////////////
       else{
             if(velo > 0){
-                velo = velo - 0.002f;
+                velo = Math.Max(velo - 0.002f, 0f);
             }
             carPosition.z = carPosition.z + velo ;
             // This forces the next addsound call to restart the engine sound.
@@ -455,7 +455,7 @@ public class TransformCarController : MonoBehaviour {
         if(velo >= diffSpeed)
         {
             
-            if(isBraking)
+            if(isBraking && !brakeSound.isPlaying)
             {
                 brakeSound.Play();
             }

@@ -168,11 +168,17 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool mute;
-		public bool isPlaying { get; private set; }
+		// Host hook: the clip's length in seconds; endless, like a looping clip, unless the host sets it.
+		public float clipLength = float.PositiveInfinity;
+		float startTime = float.NaN;
+
+		public bool isPlaying { get { return Time.time - startTime < clipLength; } }
+		// Seconds since the clip started, while it plays.
+		public float time { get { return isPlaying ? Time.time - startTime : 0f; } }
 
 		public void Play()
 		{
-			isPlaying = true;
+			startTime = Time.time;
 		}
 	}
 

@@ -133,6 +133,7 @@ public class GameTests
 		Assert.True(Sound(2).isPlaying);
 		Assert.Equal(1.15, Sound(0).pitch, 4);
 		Frames(1, 0f, -1f);
+		Assert.Equal(0.04, Sound(2).time, 4);
 		Assert.Equal(1.141, Sound(0).pitch, 4);
 	}
 
