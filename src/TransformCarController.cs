@@ -33,15 +33,15 @@ public class TransformCarController : MonoBehaviour {
     public float radius = 5f;
     public float power = 10f;
     private Vector3 carPosition ;
-    AudioSource[] sound;
+    AudioSource[] audioSources;
     public bool isTimerActive = false;
 
-    private AudioSource sounds;
+    private AudioSource engineSound;
     private AudioSource brakeSound;
     private AudioSource carIdleSound;
 
-    private float diffSpeed;
-    private bool isfirstTimePlay = false;
+    private float brakeSoundSpeed;
+    private bool isEngineSoundStarted = false;
 
     public GameObject tireFrontLeftSmoke1;
     public GameObject tireFrontLeftMud1;
@@ -90,19 +90,19 @@ public class TransformCarController : MonoBehaviour {
 
         // At least four AudioSource components must sit on this object, because indices 0, 2 and 3
         // are read; with fewer this throws.
-        sound = GetComponents<AudioSource>();
+        audioSources = GetComponents<AudioSource>();
 
-        sounds = sound[0];
+        engineSound = audioSources[0];
       
         
-        brakeSound = sound[2];
-        carIdleSound = sound[3];
+        brakeSound = audioSources[2];
+        carIdleSound = audioSources[3];
 
         // The brake sound in lesssound plays only at or above half of MaxSpeed, for example
         // MaxSpeed 2 gives 1.
-        diffSpeed = MaxSpeed / 2;
+        brakeSoundSpeed = MaxSpeed / 2;
 
-        sounds.volume = 1.5f;  
+        engineSound.volume = 1.5f;  
     }
 
 
@@ -225,7 +225,7 @@ public class TransformCarController : MonoBehaviour {
             }
             carPosition.z = carPosition.z + velo ;
             // This forces the next addsound call to restart the engine sound.
-            isfirstTimePlay=false;
+            isEngineSoundStarted=false;
         }
 
         // Height is pinned to the start height, and roll and yaw are cleared on every call.
@@ -263,7 +263,7 @@ public class TransformCarController : MonoBehaviour {
             if (gear != 5)
             {
                 ChangeGear(5);
-                sounds.pitch = 1.2f;
+                engineSound.pitch = 1.2f;
             }
         }
         else  if (velo > gearValues[3])
@@ -271,7 +271,7 @@ public class TransformCarController : MonoBehaviour {
             if (gear != 4)
             {
                 ChangeGear(4);
-                sounds.pitch = 1.15f;
+                engineSound.pitch = 1.15f;
             }
         }
         else  if (velo > gearValues[2])
@@ -279,7 +279,7 @@ public class TransformCarController : MonoBehaviour {
             if (gear != 3)
             {
                 ChangeGear(3);
-                sounds.pitch = 1.1f;
+                engineSound.pitch = 1.1f;
             }
         }
         else  if (velo > gearValues[1])
@@ -287,7 +287,7 @@ public class TransformCarController : MonoBehaviour {
             if (gear != 2)
             {
                 ChangeGear(2);
-                sounds.pitch = 1.05f;
+                engineSound.pitch = 1.05f;
             }
         }
         else
@@ -295,7 +295,7 @@ public class TransformCarController : MonoBehaviour {
             if (gear != 1)
             {
                 ChangeGear(1);
-                sounds.pitch = 1.0f;
+                engineSound.pitch = 1.0f;
             }
         }  
     }
@@ -401,45 +401,45 @@ public class TransformCarController : MonoBehaviour {
 
     public void addsound(){  // to increase sound velocity
 
-        // Pitch climbs 0.0008 per call up to about 1.4 outside first gear. isfirstTimePlay stops
-        // Play from restarting the clip on every call.
-        if(sounds.pitch<=1.4 && gear!=1)
+        // Pitch climbs 0.0008 per call up to about 1.4 outside first gear. isEngineSoundStarted
+        // stops Play from restarting the clip on every call.
+        if(engineSound.pitch<=1.4 && gear!=1)
         {
-            sounds.pitch+=0.0008f;
+            engineSound.pitch+=0.0008f;
 
-            if(!isfirstTimePlay){
+            if(!isEngineSoundStarted){
 
-                sounds.mute = false;
+                engineSound.mute = false;
 
-                sounds.Play();
+                engineSound.Play();
             }
 
 
 
 
             carIdleSound.mute = true;
-            sounds.mute = false;
-            isfirstTimePlay=true;
+            engineSound.mute = false;
+            isEngineSoundStarted=true;
         }
         else if(gear >= 3)
         {  
-            if(!isfirstTimePlay){
-                sounds.Play();
-                isfirstTimePlay = true;
+            if(!isEngineSoundStarted){
+                engineSound.Play();
+                isEngineSoundStarted = true;
             }
-            sounds.mute = false;
+            engineSound.mute = false;
             carIdleSound.mute = true;
             
         }
         else{
             // This is gear 1, or gear 2 above 1.4. Pitch resets and playback switches to the idle
             // sound once.
-            sounds.pitch = 1f;
-            if(isfirstTimePlay){
+            engineSound.pitch = 1f;
+            if(isEngineSoundStarted){
                 carIdleSound.pitch = 1.2f;
                 carIdleSound.Play();
-                isfirstTimePlay=false;
-                sounds.mute = true;
+                isEngineSoundStarted=false;
+                engineSound.mute = true;
             }
             carIdleSound.mute = false;
 
@@ -452,7 +452,7 @@ public class TransformCarController : MonoBehaviour {
 
 
     public void lesssound(){  // To reduce velocity of sound
-        if(velo >= diffSpeed)
+        if(velo >= brakeSoundSpeed)
         {
             
             if(isBraking && !brakeSound.isPlaying)
@@ -462,7 +462,7 @@ public class TransformCarController : MonoBehaviour {
         }
         
         // The reduction stops once pitch drops below 1.1, so the lowest value is about 1.091.
-        if(sounds.pitch >= 1.1f) sounds.pitch-=0.009f;
+        if(engineSound.pitch >= 1.1f) engineSound.pitch-=0.009f;
     }
 
     void OnCollisionEnter(Collision coll) { 
